@@ -1,0 +1,8 @@
+using Toolbox.Portable.Mvvm;
+
+namespace Raldetia.Employee.Mobile.Forms.ViewModels
+{
+    public class BasePageViewModel : BaseViewModel
+    {
+    }
+}

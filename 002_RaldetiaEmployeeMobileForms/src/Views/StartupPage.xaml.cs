@@ -1,0 +1,38 @@
+using Raldetia.Employee.Mobile.Common.Services.Interfaces;
+using System.Threading.Tasks;
+using Plugin.Connectivity;
+using Toolbox.Portable.Infrastructure;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Raldetia.Employee.Mobile.Forms.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class StartupPage : ContentPage
+    {
+        private readonly IFileDownloadService _fileDownloadService;
+
+        public StartupPage()
+        {
+            InitializeComponent();
+
+            _fileDownloadService = ServiceContainer.Resolve<IFileDownloadService>();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (CrossConnectivity.Current.IsConnected)
+            {
+                await _fileDownloadService.FileDownload("https://backend.example/api/sync");
+            }
+            else
+            {
+                await Task.Delay(200);
+            }
+
+            Application.Current.MainPage = new MainPage();
+        }
+    }
+}
