@@ -40,4 +40,36 @@ namespace Raldetia.Employee.Mobile.Forms.Converters
             throw new NotImplementedException();
         }
     }
+
+    /// <summary>
+    /// Negates a bool both ways; any other value gives false.
+    /// </summary>
+    public class InverseBoolConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(value is bool b && b);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Convert(value, targetType, parameter, culture);
+        }
+    }
+
+    /// <summary>
+    /// True for any non-null value. This converter is one-way only.
+    /// </summary>
+    public class IsNotNullConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value != null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
 }

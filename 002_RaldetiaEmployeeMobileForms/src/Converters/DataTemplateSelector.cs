@@ -12,6 +12,8 @@ namespace Raldetia.Employee.Mobile.Forms.Converters
         /// </summary>
         public DataTemplate ContentCategoryElementRequestTemplate { get; set; }
 
+        private Color ColorOfText { get; }
+
         /// <summary>
         /// page.BindingContext is read each time a cell is created. It must therefore be set before
         /// the list builds its cells, or the favourite button's command and visibility bindings get

@@ -15,6 +15,7 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
         private IContentCategoryElementService _contentCategoryElementService;
         private ISettingsService _settingsService;
         private readonly ILaunchAppService _launchAppService;
+        private ObservableCollection<ContentCategoryElementRequest> _contentCategoryElementRequests;
         
         #region Bound Properties
         

@@ -6,6 +6,9 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
 {
     public partial class Grouping : ObservableCollection<ContentCategoryElementRequest>
     {
+        public string Name { get; }
+        public string Icon { get; }
+
         /// <summary>
         /// A list group labelled by name and icon. It starts empty, or, with the second
         /// constructor, takes the items copied from source.

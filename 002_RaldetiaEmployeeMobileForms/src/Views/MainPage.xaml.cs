@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Raldetia.Employee.Mobile.Forms.Views
 {
-    [XamlFilePath("Views\\MainPage.xaml")]
     public partial class MainPage : MasterDetailPage
     {
         private class NagigationHelper
