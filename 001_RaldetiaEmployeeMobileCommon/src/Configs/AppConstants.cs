@@ -4,8 +4,8 @@ namespace Raldetia.Employee.Mobile.Common.Configs
     {
         // Environment Constants 
         public const string Environment = "PROD";
-        // Sync Url
-        public const string AppSyncUrl = "https://sync-api.example/api/sync";
+        // Sync Url; the RALDETIA_SYNC_URL environment variable points it at another server
+        public static string AppSyncUrl => System.Environment.GetEnvironmentVariable("RALDETIA_SYNC_URL") ?? "https://sync-api.example/api/sync";
         /// <summary>
         /// Ends with a slash so a file name can be appended directly.
         /// </summary>

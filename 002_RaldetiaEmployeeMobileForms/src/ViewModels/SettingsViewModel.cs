@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Extension;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Impl;
@@ -186,7 +187,7 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
                 DisplayProgressCounter = true;
                 ProgressText = "Syncing Data";
                 _fileDownloadService.OnProgressChanged += OnProgressChanged;
-                await _fileDownloadService.FileDownload("https://sync-api.example/api/sync");
+                await _fileDownloadService.FileDownload(AppConstants.AppSyncUrl);
                 _fileDownloadService.OnProgressChanged -= OnProgressChanged;
                 IsFileDownloading = false;
                 DisplayProgressCounter = false;

@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Extension;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Impl;
@@ -46,7 +47,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 			{
 				var fileDownloadService = ServiceContainer.Resolve<IFileDownloadService>();
 				fileDownloadService.OnProgressChanged += OnProgressChanged;
-				await fileDownloadService.FileDownload("https://sync-api.example/api/sync");
+				await fileDownloadService.FileDownload(AppConstants.AppSyncUrl);
 				fileDownloadService.OnProgressChanged -= OnProgressChanged;
 				Device.BeginInvokeOnMainThread(() =>
 				{

@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
@@ -25,7 +26,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 
             if (CrossConnectivity.Current.IsConnected)
             {
-                await _fileDownloadService.FileDownload("https://backend.example/api/sync");
+                await _fileDownloadService.FileDownload(AppConstants.AppSyncUrl);
             }
             else
             {
