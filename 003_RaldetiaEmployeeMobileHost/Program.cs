@@ -19,6 +19,7 @@ namespace Raldetia.Employee.Mobile.Host
         public static void Main()
         {
             Start();
+            Touch.ReadFrom(Console.In);
             Platform.Join();
         }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
+using Raldetia.Employee.Mobile.Common.Extension;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using Raldetia.Employee.Mobile.Host;
@@ -98,6 +100,15 @@ namespace Raldetia.Employee.Mobile.Tests
             WriteZip(zip, "../outside.json", "{}");
             Assert.False(Service<IFileZipService>().Unzip(zip));
             Assert.False(File.Exists(Path.Combine(_syncData, "outside.json")));
+        }
+
+        [Fact]
+        public void FormatSizeDividesWhileTheRoundedQuotientIsAtLeastOne()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+
+            Assert.Equal(new[] { "500.0Bytes", "0.6KB", "1.5KB", "1.0MB", "-5.0Bytes" },
+                new[] { 500L, 600L, 1536L, 1048576L, -5L }.Select(size => size.FormatSize()));
         }
 
         private static void WriteZip(string path, string entry, string text)

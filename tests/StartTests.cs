@@ -15,6 +15,7 @@ namespace Raldetia.Employee.Mobile.Tests
             Assert.IsType<MainPage>(TestApp.Read(() => app.App.MainPage));
             Assert.IsType<SettingsPage>(TestApp.Read(() => ((NavigationPage)((MainPage)app.App.MainPage).Detail).CurrentPage));
             Assert.Contains("AppCenter started: Analytics, Crashes", app.Output);
+            TestApp.Until(() => ((SettingsPage)app.Shown).ViewModel.Countries.Count > 0, "the metadata sync");
         }
     }
 }

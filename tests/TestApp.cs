@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Plugin.Settings;
 using Raldetia.Employee.Mobile.Forms;
+using Raldetia.Employee.Mobile.Forms.ViewModels;
+using Raldetia.Employee.Mobile.Forms.Views;
 using Raldetia.Employee.Mobile.Host;
 using Stubs.HeadlessPlatform;
 using Xamarin.Forms;
@@ -34,9 +37,24 @@ namespace Raldetia.Employee.Mobile.Tests
             }
         }
 
+        /// <summary>
+        /// Starts with a country and persona chosen before, as a user left the app.
+        /// </summary>
+        public TestApp StartChosen(string country = "Ireland", string persona = "Employee")
+        {
+            var settings = new FileSettings(Path.Combine(DataFolder, "Settings.json"));
+            settings.AddOrUpdateValue("Country", country);
+            settings.AddOrUpdateValue("Persona", persona);
+            Start();
+            Until(() => Shown is HomeDetailsPage home && home.BindingContext is HomePageViewModel model && model.GroupedList.Count == 2
+                        && ((MainPage)App.MainPage).FindByName<ListView>("NavigationDrawerList").ItemsSource.Cast<object>().Any(), "Home and the menu");
+            return this;
+        }
+
         public TestApp Start(bool offline = false)
         {
             Console.SetOut(SynchronizedOutput);
+            Console.SetError(SynchronizedOutput);
             Environment.SetEnvironmentVariable("RALDETIA_DATA_DIR", DataFolder);
             Environment.SetEnvironmentVariable("RALDETIA_SYNC_URL", TestSyncServer.Url);
             Environment.SetEnvironmentVariable("RALDETIA_OFFLINE", offline ? "1" : null);
@@ -57,6 +75,7 @@ namespace Raldetia.Employee.Mobile.Tests
             }
             return page;
         });
+
 
         public static T Read<T>(Func<T> read) => Platform.Invoke(read);
 

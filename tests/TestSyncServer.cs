@@ -28,7 +28,7 @@ namespace Raldetia.Employee.Mobile.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var url = $"http://127.0.0.1:{port}/api/sync";
-            Task.Run(() => Stubs.SyncServer.Program.Main(new[] { "--urls", $"http://127.0.0.1:{port}", "--content", content }));
+            Task.Run(() => Stubs.SyncServer.Program.Main(new[] { "--urls", $"http://127.0.0.1:{port}", "--content", content, "--Logging:LogLevel:Default=Warning" }));
             using (var client = new HttpClient())
             {
                 for (var i = 0; i < 100; i++)

@@ -28,6 +28,11 @@ namespace Stubs.HeadlessPlatform
         public static bool IsMainThread => Thread.CurrentThread == _mainThread;
 
         /// <summary>
+        /// The page on top of the shown pages, on the main loop.
+        /// </summary>
+        public static Page ShownPage => _shown.LastOrDefault();
+
+        /// <summary>
         /// Sets Xamarin.Forms up for this platform and starts the main loop on its own thread.
         /// </summary>
         public static void Init()

@@ -60,7 +60,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views {
                 categoriesPage.Title = ContentCategory.Name;
                 contentcategoryelementlistView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "ContentCategoryElementRequests");
                 contentcategoryelementlistView.SetBinding(ListView.RefreshCommandProperty, "RefreshCommand");
-                contentcategoryelementlistView.SetBinding(ListView.IsRefreshingProperty, "IsBusy", BindingMode.TwoWay);
+                contentcategoryelementlistView.SetBinding(ListView.IsRefreshingProperty, "IsBusy", BindingMode.OneWay);
                 contentcategoryelementlistView.ItemTemplate = ContentCategoryElementRequestDataTemplateSelector;
             }
         }
