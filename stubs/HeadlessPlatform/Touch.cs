@@ -43,8 +43,8 @@ namespace Stubs.HeadlessPlatform
                 case "show":
                     Show(screens);
                     break;
-                case "type" when Visible(page).OfType<Entry>().Any():
-                    Visible(page).OfType<Entry>().First().Text = text;
+                case "type" when Visible(page).OfType<Entry>().FirstOrDefault() is Entry entry:
+                    entry.Text = text;
                     break;
                 case "back":
                     page.Navigation.PopAsync();
@@ -71,10 +71,10 @@ namespace Stubs.HeadlessPlatform
                 button.SendClicked();
                 return true;
             }
-            foreach (var list in Visible(screen).OfType<ListView>())
+            foreach (var list in Visible(screen).OfType<ListView>().Where(l => l.ItemsSource != null))
             {
-                var groups = list.IsGroupingEnabled ? list.ItemsSource.Cast<IEnumerable>().ToList() : new[] { list.ItemsSource }.ToList();
-                for (var group = 0; group < groups.Count; group++)
+                var groups = Groups(list);
+                for (var group = 0; group < groups.Length; group++)
                 {
                     var row = Names(groups[group]).ToList().IndexOf(text);
                     if (row >= 0)
@@ -115,10 +115,9 @@ namespace Stubs.HeadlessPlatform
                             Console.WriteLine($"  button: {button.Text}");
                             break;
                         case ListView list when list.ItemsSource != null:
-                            var groups = list.IsGroupingEnabled ? list.ItemsSource.Cast<object>().ToList() : new[] { (object)list.ItemsSource }.ToList();
-                            foreach (var group in groups)
+                            foreach (var group in Groups(list))
                             {
-                                Console.WriteLine(list.IsGroupingEnabled ? "  " + Name(group) + ": " + string.Join(" | ", Names((IEnumerable)group)) : "  list: " + string.Join(" | ", Names((IEnumerable)group)));
+                                Console.WriteLine("  " + (list.IsGroupingEnabled ? Name(group) : "list") + ": " + string.Join(" | ", Names(group)));
                             }
                             break;
                         case CollectionView items when items.ItemsSource != null:
@@ -149,6 +148,12 @@ namespace Stubs.HeadlessPlatform
         /// Icon font glyphs (the private use area) are left out.
         /// </summary>
         private static bool Readable(string text) => text != null && text.Any(c => c < '\uE000' || c > '\uF8FF');
+
+        /// <summary>
+        /// A grouped list's groups, or the one list of rows.
+        /// </summary>
+        private static IEnumerable[] Groups(ListView list) =>
+            list.IsGroupingEnabled ? list.ItemsSource.Cast<IEnumerable>().ToArray() : new[] { list.ItemsSource };
 
         private static string[] Names(IEnumerable items) => items.Cast<object>().Select(Name).ToArray();
 
