@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Raldetia.Employee.Mobile.Common.Extension;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
-using Raldetia.Employee.Mobile.Host;
 using Toolbox.Portable.Infrastructure;
 using Xunit;
 
@@ -23,9 +22,7 @@ namespace Raldetia.Employee.Mobile.Tests
 
         public CommonServicesTests()
         {
-            var dataFolder = TestContent.NewFolder();
-            Program.Begin(dataFolder);
-            _syncData = Path.Combine(dataFolder, "Documents", "SyncData");
+            _syncData = TestContent.BeginServices();
             TestContent.WriteCountry(Path.Combine(_syncData, "Ireland"));
             ServiceContainer.Resolve<ISettingsService>().Country = "Ireland";
         }

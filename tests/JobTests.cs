@@ -52,7 +52,7 @@ namespace Raldetia.Employee.Mobile.Tests
             Choose(settings, "Ireland", "Employee");
 
             TestApp.Until(() => app.Shown is HomeDetailsPage home && home.Title == "Ireland - Employee", "Home");
-            Assert.True(File.Exists(Path.Combine(app.DataFolder, "Documents", "SyncData", "Ireland", "Categories.json")));
+            Assert.True(File.Exists(Path.Combine(TestContent.SyncData(app.DataFolder), "Ireland", "Categories.json")));
             Assert.Equal(("Ireland", "Employee"), (Settings.Country, Settings.Persona));
             Assert.Equal(new[] { "News", "Human Resources" }, Names(Named<ListView>(Menu(app), "NavigationDrawerList").ItemsSource));
         }
@@ -102,7 +102,7 @@ namespace Raldetia.Employee.Mobile.Tests
 
             TestApp.Until(() => app.Shown is HomeDetailsPage home && home.Title == "Spain - Employee", "Home for Spain");
             TestApp.Until(() => Names(Named<ListView>(Menu(app), "NavigationDrawerList").ItemsSource).SequenceEqual(new[] { "News" }), "the menu for Spain");
-            Assert.True(File.Exists(Path.Combine(app.DataFolder, "Documents", "SyncData", "Spain", "ContentElement.json")));
+            Assert.True(File.Exists(Path.Combine(TestContent.SyncData(app.DataFolder), "Spain", "ContentElement.json")));
         }
 
         [Fact]
@@ -178,18 +178,16 @@ namespace Raldetia.Employee.Mobile.Tests
             var list = Named<ListView>(page, "contentcategoryelementlistView");
 
             Assert.Equal(new[] { "Payroll", "Holidays" }, Names(list.ItemsSource));
-            Assert.Equal(Path.Combine(app.DataFolder, "Documents", "SyncData", "Ireland", "Images", "hr.png"),
+            Assert.Equal(Path.Combine(TestContent.SyncData(app.DataFolder), "Ireland", "Images", "hr.png"),
                 TestApp.Read(() => ((FileImageSource)Named<Image>(page, "ContentcategoryBackGround").Source).File));
 
-            File.Delete(Path.Combine(app.DataFolder, "Documents", "SyncData", "Ireland", "ContentElement.json"));
-            File.WriteAllText(Path.Combine(app.DataFolder, "Documents", "SyncData", "Ireland", "ContentElement.json"), "[]");
+            File.Delete(Path.Combine(TestContent.SyncData(app.DataFolder), "Ireland", "ContentElement.json"));
+            File.WriteAllText(Path.Combine(TestContent.SyncData(app.DataFolder), "Ireland", "ContentElement.json"), "[]");
             TestApp.Do(() => list.BeginRefresh());
 
             TestApp.Until(() => Names(list.ItemsSource).Length == 0 && !list.IsRefreshing, "the refreshed list");
         }
     
-        private static string SyncData(TestApp app) => Path.Combine(app.DataFolder, "Documents", "SyncData");
-
         private static WebViewSource Source(WebPage page) => TestApp.Read(() => page.Content.Descendants().OfType<WebView>().Single().Source);
 
         [Fact]
@@ -210,7 +208,7 @@ namespace Raldetia.Employee.Mobile.Tests
             Tap(Named<ListView>(home, "FavouritesList"), "Holidays");
             TestApp.Until(() => app.Shown is WebPage, "the web page");
             var html = ((HtmlWebViewSource)Source(TestApp.Read(() => (WebPage)app.Shown))).Html;
-            Assert.Contains($"<img src=\"file://{SyncData(app)}/Ireland/Images/hr.png\">", html);
+            Assert.Contains($"<img src=\"file://{TestContent.SyncData(app.DataFolder)}/Ireland/Images/hr.png\">", html);
             Assert.Contains("Event: human_resources - Holidays {id=holidays", app.Output);
 
             var link = TestApp.Read(() => new WebPage(new ContentCategoryElement { Name = "News", IsLink = true, Content = "<p>News</p>", Link = "https://news.example/" }));

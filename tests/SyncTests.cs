@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Raldetia.Employee.Mobile.Common.Services.Impl;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
-using Raldetia.Employee.Mobile.Host;
 using Toolbox.Portable.Infrastructure;
 using Xunit;
 
@@ -23,9 +22,7 @@ namespace Raldetia.Employee.Mobile.Tests
 
         public SyncTests()
         {
-            var dataFolder = TestContent.NewFolder();
-            Program.Begin(dataFolder);
-            _syncData = Path.Combine(dataFolder, "Documents", "SyncData");
+            _syncData = TestContent.BeginServices();
             _settings = ServiceContainer.Resolve<ISettingsService>();
             _download = ServiceContainer.Resolve<IFileDownloadService>();
             _download.OnProgressChanged += (sender, progress) => _progress.Add(progress);

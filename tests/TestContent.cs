@@ -14,6 +14,22 @@ namespace Raldetia.Employee.Mobile.Tests
     {
         public static string NewFolder() => Directory.CreateTempSubdirectory("raldetia-test").FullName;
 
+        /// <summary>
+        /// Where the program keeps the synced files of a data folder.
+        /// </summary>
+        public static string SyncData(string dataFolder) => Path.Combine(dataFolder, "Documents", "SyncData");
+
+        /// <summary>
+        /// Registers the program's services on a new data folder, as the start does, and returns its
+        /// SyncData folder.
+        /// </summary>
+        public static string BeginServices()
+        {
+            var dataFolder = NewFolder();
+            Raldetia.Employee.Mobile.Host.Program.Begin(dataFolder);
+            return SyncData(dataFolder);
+        }
+
         public static void WriteMetadata(string dir)
         {
             Directory.CreateDirectory(dir);
