@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Raldetia.Employee.Mobile.Common.Services.Impl;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
+using Stubs.HeadlessPlatform;
 using Toolbox.Portable.Infrastructure;
 using Xunit;
 
@@ -31,7 +32,9 @@ namespace Raldetia.Employee.Mobile.Tests
         [Fact]
         public async Task MetadataSyncsIntoSyncDataWithProgress()
         {
-            Assert.True(await _download.FileDownload(TestSyncServer.Url));
+            // On the main loop, as the app syncs on its UI thread, so progress arrives in order
+            Platform.Init();
+            Assert.True(await Platform.Invoke(() => _download.FileDownload(TestSyncServer.Url)));
 
             Assert.True(File.Exists(Path.Combine(_syncData, "Countries.json")));
             Assert.True(File.Exists(Path.Combine(_syncData, "Personae.json")));
