@@ -66,7 +66,7 @@ namespace Raldetia.Employee.Mobile.Tests
         }
 
         [Fact]
-        public async Task UnreachableServerIsLoggedAndAnswersFalse()
+        public async Task UnreachableServerOrCorruptArchiveIsLoggedAndAnswersFalse()
         {
             var output = new StringWriter();
             var console = Console.Out;
@@ -74,13 +74,22 @@ namespace Raldetia.Employee.Mobile.Tests
             try
             {
                 Assert.False(await _download.FileDownload("http://127.0.0.1:1/api/sync"));
+                Assert.Contains("Log Error:", output.ToString());
+                Assert.False(Directory.Exists(_syncData) && Directory.EnumerateFileSystemEntries(_syncData).Any());
+
+                // An archive that does not extract leaves no sync time, so the next sync fetches it all
+                var api = TestContent.NewFolder();
+                Directory.CreateDirectory(Path.Combine(api, "filter", "country"));
+                File.WriteAllText(Path.Combine(api, "filter", "country", "ireland"), "not a zip");
+                _settings.Country = "Ireland";
+                Assert.False(await _download.FileDownload(new Uri(api).AbsoluteUri));
+                Assert.Empty(_settings.SyncTimes);
+                Assert.False(_settings.DataUpdated);
             }
             finally
             {
                 Console.SetOut(console);
             }
-            Assert.Contains("Log Error:", output.ToString());
-            Assert.False(Directory.Exists(_syncData) && Directory.EnumerateFileSystemEntries(_syncData).Any());
         }
     }
 }

@@ -45,7 +45,10 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
                     var response = await webClient.DownloadDataTaskAsync(new Uri(syncUrl));
                     webClient.DownloadProgressChanged -= OnWebClientOnDownloadDataProgress;
                     OnProgressChanged?.Invoke(this, new ProgressEventArgs { Message = "Extracting Files" });
-                    CreateOrOverwriteDirectory(response);
+                    if (!CreateOrOverwriteDirectory(response))
+                    {
+                        return false;
+                    }
                     UpdateSettingsSyncData();
                     UpdateSettingsSplashData();
                     return true;
@@ -102,7 +105,7 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
             OnProgressChanged?.Invoke(this, progressArgs);
         }
 
-        private void CreateOrOverwriteDirectory(byte[] bytes)
+        private bool CreateOrOverwriteDirectory(byte[] bytes)
         {
             // Create folders if they do not exist
             _fileStorageService.CreateDirectory(LocalSyncDataPath);
@@ -116,8 +119,8 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
             // Save It
             _fileStorageService.SaveFile(bytes, LocalFilePath);
 
-            // Extract It
-            _fileZipService.Unzip(LocalFilePath);
+            // Extract It; a failed extraction fails the sync, so no sync time is stored
+            return _fileZipService.Unzip(LocalFilePath);
         }
 
         private void UpdateSettingsSyncData()
