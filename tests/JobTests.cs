@@ -98,6 +98,12 @@ namespace Raldetia.Employee.Mobile.Tests
             var settings = TestApp.Read(() => (SettingsPage)app.Shown);
             Assert.Equal(("Ireland", "Employee"), TestApp.Read(() => (settings.ViewModel.CountrySelected.Name, settings.ViewModel.PersonaSelected.Name)));
 
+            // Ireland's Manager is no persona of Spain
+            Choose(settings, "Spain", "Manager");
+            app.UntilWritten("Alert: Select Persona: You must select a persona from the list");
+            Assert.Equal(("Spain", "Employee"), (Settings.Country, Settings.Persona));
+            Assert.Equal(new[] { "Employee" }, TestApp.Read(() => settings.ViewModel.Personae.Select(p => p.Name).ToArray()));
+
             Choose(settings, "Spain", "Employee");
 
             TestApp.Until(() => app.Shown is HomeDetailsPage home && home.Title == "Spain - Employee", "Home for Spain");

@@ -8,7 +8,8 @@ using Xunit;
 namespace Raldetia.Employee.Mobile.Tests
 {
     /// <summary>
-    /// Writes the content that the tests sync or read: Ireland and Spain, Employee and Manager.
+    /// Writes the content that the tests sync or read: Ireland and Spain, Employee and Manager;
+    /// Spain's personae are Employee alone.
     /// </summary>
     public static class TestContent
     {
@@ -43,6 +44,10 @@ namespace Raldetia.Employee.Mobile.Tests
         public static void WriteCountry(string dir, string country = "Ireland")
         {
             WriteMetadata(dir);
+            if (country == "Spain")
+            {
+                Write(dir, "Personae.json", new[] { new { Name = "Employee" } });
+            }
             Directory.CreateDirectory(Path.Combine(dir, "Images"));
             File.WriteAllText(Path.Combine(dir, "Images", "hr.png"), "png");
             Write(dir, "Splash.json", new { OpenMenuOnLaunch = false, BackgroundImage = "splash-" + country + ".png", LogoImage = "logo.png", AnimationPageTransitions = false, OpenMenuOnBackNavigation = true });

@@ -131,9 +131,9 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
 
         /// <summary>
         /// The order of the checks matters: a location must be selected, it must be available
-        /// offline if there is no connection, it is synced if it changed, and then a persona is
-        /// required. The new location is saved before the persona check, so a failed persona check
-        /// still leaves the new location stored.
+        /// offline if there is no connection, it is synced and its personae are loaded if it
+        /// changed, and then a persona is required. The new location is saved before the persona
+        /// check, so a failed persona check still leaves the new location stored.
         /// </summary>
         private async Task Done()
         {
@@ -157,6 +157,10 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
                 // updated for the new data.
                 _settingsService.DataUpdated = false;
                 await DownloadAndSyncData();
+                // The personae are the new location's, and the selection is kept only by name
+                var personaName = PersonaSelected?.Name;
+                Personae = new ObservableCollection<Persona>(_personaService.GetPersonasAsync(_settingsService.Country));
+                PersonaSelected = Personae.FirstOrDefault(personae => personae.Name == personaName);
             }
 
             if (PersonaSelected == null)

@@ -88,7 +88,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
                     var stack = masterPage.Detail.Navigation.NavigationStack;
                     if (stack != null && stack.Count > 0)
                     {
-                        masterPage.Detail.Navigation.NavigationStack[0].Appearing -= HideMasterDetailPage;
+                        masterPage.Detail.Appearing -= HideMasterDetailPage;
                     }
                 }
 
