@@ -11,7 +11,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 {
     public partial class MainPage : MasterDetailPage
     {
-        private class NagigationHelper
+        private class NavigationHelper
         {
             public Task NavigateToHomeAsync()
             {
@@ -147,18 +147,18 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 
         private void SettingsButton_Clicked(object sender, EventArgs e)
         {
-            new NagigationHelper().NavigateToSettingsAsync();
+            new NavigationHelper().NavigateToSettingsAsync();
         }
 
         private void HomeButton_Clicked(object sender, EventArgs e)
         {
-            new NagigationHelper().NavigateToHomeAsync();
+            new NavigationHelper().NavigateToHomeAsync();
         }
         private void NavigationDrawerList_OnItemTapped(object sender, ItemTappedEventArgs e)
         {
             var listItemTapped = e.Item as ContentCategoryRequest;
 
-            new NagigationHelper().NavigateToCategoryAsync(listItemTapped.ContentCategory);
+            new NavigationHelper().NavigateToCategoryAsync(listItemTapped.ContentCategory);
         }
 
         ~MainPage()
