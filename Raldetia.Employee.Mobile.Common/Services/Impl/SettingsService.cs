@@ -54,15 +54,15 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
         {
             get
             {
-                var syncTimesStr = Settings.GetValueOrDefault("Favourites", string.Empty);
+                var favouritesStr = Settings.GetValueOrDefault("Favourites", string.Empty);
 
                 // Follows the same JSON round trip as SyncTimes. Each read returns a new list.
-                return string.IsNullOrEmpty(syncTimesStr) ? new List<string>() : JsonConvert.DeserializeObject<List<string>>(syncTimesStr);
+                return string.IsNullOrEmpty(favouritesStr) ? new List<string>() : JsonConvert.DeserializeObject<List<string>>(favouritesStr);
             }
             set
             {
-                var syncTimesJson = JsonConvert.SerializeObject(value);
-                Settings.AddOrUpdateValue("Favourites", syncTimesJson);
+                var favouritesJson = JsonConvert.SerializeObject(value);
+                Settings.AddOrUpdateValue("Favourites", favouritesJson);
             }
         }
 

@@ -22,7 +22,7 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
             // A missing Splash.json yields a fresh Splash.Default, so setting BackgroundImage
             // below never alters later defaults.
             var splash = ReadDataFromFile(AppConstants.SplashFile, Splash.Default);
-            var backgroundImageUrl = GetBackgoundImageForCountry(countryName);
+            var backgroundImageUrl = GetBackgroundImageForCountry(countryName);
 
             // A country's background image overrides the splash image only when it is non-empty.
             if (!string.IsNullOrEmpty(backgroundImageUrl))
@@ -36,10 +36,10 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
         /// Returns the first non-empty image whose country Name equals countryName exactly, or
         /// null.
         /// </summary>
-        private string GetBackgoundImageForCountry(string countryName)
+        private string GetBackgroundImageForCountry(string countryName)
         {
-            var counties = ReadDataFromFile(AppConstants.CountriesFile, new List<Country>());
-            foreach (var country in counties)
+            var countries = ReadDataFromFile(AppConstants.CountriesFile, new List<Country>());
+            foreach (var country in countries)
             {
                 if (country.Name == countryName)
                 {
