@@ -1,4 +1,5 @@
 using System.IO;
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using Raldetia.Employee.Mobile.Forms.Converters;
@@ -35,8 +36,8 @@ namespace Raldetia.Employee.Mobile.Forms.Views {
         public CategoriesPage(ContentCategory contentCategory = null) {
             InitializeComponent();
             ContentCategory = contentCategory;
-            _syncPath = Path.Combine(_baseUrlService.DocumentsPath(), "SyncData", _settingsService.Country);
-            _imageSyncPath = Path.Combine(_syncPath, "Images");
+            _syncPath = Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, _settingsService.Country);
+            _imageSyncPath = Path.Combine(_syncPath, AppConstants.ImagesFolder);
 
             if (ContentCategory != null) {
                 ContentcategoryBackGround.Source = Path.Combine(_imageSyncPath, ContentCategory.BackgroundImage.ToString());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Forms.Extensions;
 using Microsoft.AppCenter.Analytics;
@@ -16,7 +17,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
             var properties = new Dictionary<string, string>
             {
                 { "id", contentElement.Id },
-                { "environment", "PROD" },
+                { "environment", AppConstants.Environment },
                 { "category", contentElement.Category },
                 { "isLink", contentElement.IsLink.ToString() },
                 { locationLabel, location },

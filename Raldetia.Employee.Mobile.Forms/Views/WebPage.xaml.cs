@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Forms.ViewModels;
 using Toolbox.Portable.Services;
@@ -94,7 +95,7 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 
         private string ReplaceContentImagesUrlToLocalImagesPath()
         {
-            var path = System.IO.Path.Combine(ViewModel._baseUrlService.DocumentsPath(), "SyncData", ViewModel._settingsService.Country);
+            var path = System.IO.Path.Combine(ViewModel._baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, ViewModel._settingsService.Country);
             var shortenedPath = $"{ViewModel._baseUrlService.FileRoot()}{path}/";
 
             // Only URLs starting with this exact container prefix are pointed at the synced files

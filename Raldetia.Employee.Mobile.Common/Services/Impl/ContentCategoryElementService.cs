@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using Newtonsoft.Json;
@@ -16,7 +17,7 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
         private readonly IBaseUrl _baseUrlService = ServiceContainer.Resolve<IBaseUrl>();
         private readonly ISettingsService _settingsService = ServiceContainer.Resolve<ISettingsService>();
 
-        private string GetContentElementsText() => File.ReadAllText(Path.Combine(Path.Combine(_baseUrlService.DocumentsPath(), "SyncData", _settingsService.Country), "ContentElement.json"));
+        private string GetContentElementsText() => File.ReadAllText(Path.Combine(Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, _settingsService.Country), AppConstants.ContentElementsFile));
 
         public List<ContentCategoryElement> GetContentCategoryElementsAsync(ContentCategory contentCategory, string country, string persona)
         {

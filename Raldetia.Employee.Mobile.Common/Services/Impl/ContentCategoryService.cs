@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using Newtonsoft.Json;
@@ -19,9 +20,9 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
 
         public async Task<List<ContentCategory>> GetContentCategoriesAsync(string country, string persona)
         {
-            string localPath = Path.Combine(_baseUrlService.DocumentsPath(), "SyncData", _settingsService.Country);
-            string categoriesFilePath = Path.Combine(localPath, "Categories.json");
-            string contentElementFilePath = Path.Combine(localPath, "ContentElement.json");
+            string localPath = Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, _settingsService.Country);
+            string categoriesFilePath = Path.Combine(localPath, AppConstants.CategoriesFile);
+            string contentElementFilePath = Path.Combine(localPath, AppConstants.ContentElementsFile);
 
             string categoryText = File.ReadAllText(categoriesFilePath);
             string elementText = File.ReadAllText(contentElementFilePath);

@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Models;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using Newtonsoft.Json;
@@ -16,17 +17,17 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
 
         public List<Country> GetCountriesAsync()
         {
-            return JsonConvert.DeserializeObject<List<Country>>(File.ReadAllText(Path.Combine(Path.Combine(_baseUrlService.DocumentsPath(), "SyncData", _settingsService.Country), "Countries.json")));
+            return JsonConvert.DeserializeObject<List<Country>>(File.ReadAllText(Path.Combine(Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, _settingsService.Country), AppConstants.CountriesFile)));
         }
 
         public List<Country> GetOfflineCountriesAsync()
         {
-            return Directory.EnumerateDirectories(Path.Combine(_baseUrlService.DocumentsPath(), "SyncData")).Select(directoryPath => new Country { Name = Path.GetFileName(directoryPath) }).ToList();
+            return Directory.EnumerateDirectories(Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder)).Select(directoryPath => new Country { Name = Path.GetFileName(directoryPath) }).ToList();
         }
 
         private List<Country> GetCountriesWithActiveContent(IEnumerable<Country> locationList, string path)
         {
-            var elements = JsonConvert.DeserializeObject<List<ContentCategoryElement>>(File.ReadAllText(Path.Combine(path, "ContentElement.json"))).Where(x => x.StartDate <= System.DateTime.UtcNow && x.EndDate > System.DateTime.UtcNow);
+            var elements = JsonConvert.DeserializeObject<List<ContentCategoryElement>>(File.ReadAllText(Path.Combine(path, AppConstants.ContentElementsFile))).Where(x => x.StartDate <= System.DateTime.UtcNow && x.EndDate > System.DateTime.UtcNow);
 
             var filteredElements = elements.SelectMany(c => c.Countries).Distinct().ToList();
 

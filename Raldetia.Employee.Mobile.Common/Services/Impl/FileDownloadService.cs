@@ -1,3 +1,4 @@
+using Raldetia.Employee.Mobile.Common.Configs;
 using Raldetia.Employee.Mobile.Common.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -24,7 +25,7 @@ namespace Raldetia.Employee.Mobile.Common.Services.Impl
 
         // Saves to [root]/SyncData/[Country]/downloaded.zip
         private readonly IBaseUrl _baseUrlService = ServiceContainer.Resolve<IBaseUrl>();
-        private string LocalSyncDataPath => System.IO.Path.Combine(_baseUrlService.DocumentsPath(), "SyncData", _settingsService.Country);
+        private string LocalSyncDataPath => System.IO.Path.Combine(_baseUrlService.DocumentsPath(), AppConstants.SyncDataFolder, _settingsService.Country);
         private string LocalFilePath => System.IO.Path.Combine(LocalSyncDataPath, ZipFileName);
 
 
