@@ -67,7 +67,6 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 		{
 			ProgressLayout.IsVisible = false;
 			ProgressCounter.IsVisible = false;
-			ProgressCounter.IsVisible = false;
 		}
 
 		private void OnProgressChanged(object sender, FileDownloadService.ProgressEventArgs progress)
@@ -113,7 +112,6 @@ namespace Raldetia.Employee.Mobile.Forms.Views
 			SearchList.SetBinding(IsVisibleProperty, nameof(ViewModel.SearchMode));
 			SearchList.ItemTemplate = ElementTemplateSelector;
 
-			SearchList.SetBinding(IsVisibleProperty, nameof(ViewModel.SearchMode));
 			SearchEntry.SetBinding(Entry.TextProperty, nameof(ViewModel.SearchText));
 			ClearButton.SetBinding(Button.CommandProperty, nameof(ViewModel.ClearSearchCommand));
 		}

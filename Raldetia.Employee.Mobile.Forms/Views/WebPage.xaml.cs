@@ -54,14 +54,13 @@ namespace Raldetia.Employee.Mobile.Forms.Views
                 // Content is known to be non-null here, which the Replace call requires.
                 var htmlContent = ReplaceContentImagesUrlToLocalImagesPath();
 
-                // With a single string, Join returns it unchanged and the separator is never
-                // inserted. BaseUrl lets the relative stylesheet links resolve.
-                webView.Source = new HtmlWebViewSource { Html = string.Join("@", 
+                // BaseUrl lets the relative stylesheet links resolve.
+                webView.Source = new HtmlWebViewSource { Html =
                             $"<html><head><meta name=\"viewport\" content=\"width=device-width, initial-scale=1.0\">" +
                             $"<link rel=\"stylesheet\" href=\"froala_style.min.css\" />" +
                             $"<link rel=\"stylesheet\" href=\"app_style.min.css\" />" +
                             $"</head>" +
-                            $"<body><div class=\"fr-view\">{htmlContent}</div> </body></html>"), 
+                            $"<body><div class=\"fr-view\">{htmlContent}</div> </body></html>",
                     BaseUrl = ViewModel._baseUrlService.Get() };
             }
             else if (Uri.IsWellFormedUriString(ContentCategoryElement.Link, UriKind.Absolute))
