@@ -11,7 +11,7 @@ namespace Raldetia.Employee.Mobile.Common.Extension
         public static string FormatSize(this long bytes)
         {
             var counter = 0;
-            decimal number = (decimal)bytes;
+            decimal number = bytes;
             while (System.Math.Round(number / 1024) >= 1)
             {
                 number = number / 1024;

@@ -13,7 +13,7 @@ namespace Raldetia.Employee.Mobile.Forms.Converters
     /// </summary>
     public class AnyTrueConverter : IMultiValueConverter
     {
-        public object Convert(object[] values, System.Type targetType, object parameter, CultureInfo culture)
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             return values.OfType<bool>().Any(b => b);
         }

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace Raldetia.Employee.Mobile.Forms.Converters
 {
-    public partial class ContentCategoryElementRequestDataTemplateSelector : DataTemplateSelector
+    public class ContentCategoryElementRequestDataTemplateSelector : DataTemplateSelector
     {
         /// <summary>
         /// One template is shared by every item. The selector only checks the item type.
@@ -39,7 +39,7 @@ namespace Raldetia.Employee.Mobile.Forms.Converters
                     FontSize = 20,
                     WidthRequest = 30,
                     TextColor = ColorOfText,
-                    FontFamily = (string) (OnPlatform<string>) Application.Current.Resources["FontAwesomeSolid"]
+                    FontFamily = (OnPlatform<string>) Application.Current.Resources["FontAwesomeSolid"]
                 };
 
                 icon.SetBinding(Label.TextProperty, "ContentCategoryElementIcon");

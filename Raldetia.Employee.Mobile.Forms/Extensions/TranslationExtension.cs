@@ -46,7 +46,7 @@ namespace Raldetia.Employee.Mobile.Forms.Extensions
             var translation = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
             var translatedValue = translation.GetString(Text, _ci);
 
-            return translatedValue ?? (translation.GetString(Text, _ci) ?? Text);
+            return translatedValue ?? Text;
         }
     }
 

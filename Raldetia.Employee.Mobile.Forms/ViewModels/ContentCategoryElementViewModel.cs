@@ -10,7 +10,7 @@ using Toolbox.Portable.Services;
 
 namespace Raldetia.Employee.Mobile.Forms.ViewModels
 {
-    public partial class ContentCategoryElementViewModel : BasePageViewModel
+    public class ContentCategoryElementViewModel : BasePageViewModel
     {
         private IContentCategoryElementService _contentCategoryElementService;
         private ISettingsService _settingsService;

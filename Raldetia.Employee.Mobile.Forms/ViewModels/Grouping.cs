@@ -4,7 +4,7 @@ using Raldetia.Employee.Mobile.Common.Models;
 
 namespace Raldetia.Employee.Mobile.Forms.ViewModels
 {
-    public partial class Grouping : ObservableCollection<ContentCategoryElementRequest>
+    public class Grouping : ObservableCollection<ContentCategoryElementRequest>
     {
         public string Name { get; }
         public string Icon { get; }

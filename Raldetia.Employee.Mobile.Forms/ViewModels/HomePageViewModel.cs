@@ -8,7 +8,6 @@ using Raldetia.Employee.Mobile.Forms.Extensions;
 using Raldetia.Employee.Mobile.Common.Models;
 using Toolbox.Portable.Services;
 using Xamarin.Forms;
-using Color = System.Drawing.Color;
 
 namespace Raldetia.Employee.Mobile.Forms.ViewModels
 {
@@ -186,8 +185,8 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
                                 ContentCategoryElement = c,
                                 ContentCategoryElementColor = 
                                     favourites.Contains(c.Name) ? 
-                                        (Color) (Xamarin.Forms.Color)Application.Current.Resources["HeadingTextColor"] : 
-                                        (Color) (Xamarin.Forms.Color)Application.Current.Resources["DarkGrayColor"]
+                                        (Color)Application.Current.Resources["HeadingTextColor"] : 
+                                        (Color)Application.Current.Resources["DarkGrayColor"]
                             }
                         )
                     );
@@ -235,8 +234,8 @@ namespace Raldetia.Employee.Mobile.Forms.ViewModels
                                     ContentCategoryElement = c.ContentCategoryElement,
                                     ContentCategoryElementColor =
                                         favourites.Contains(c.ContentCategoryElement.Name) ?
-                                            (Color)(Xamarin.Forms.Color)Application.Current.Resources["HeadingTextColor"]:
-                                            (Color)(Xamarin.Forms.Color)Application.Current.Resources["DarkGrayColor"]
+                                            (Color)Application.Current.Resources["HeadingTextColor"]:
+                                            (Color)Application.Current.Resources["DarkGrayColor"]
                                 }
                         )
                 );
